@@ -510,7 +510,7 @@ public class AI_Multiplayer : MonoBehaviour
             {
                 if (Player_1_Rounds[Round_Number_P1].Frame_1 < 10 && Frame_Number_P1 == 2)
                 {
-                    Player_1_Rounds[Round_Number_P1 - 1].total += Player_1_Rounds[Round_Number_P1].total;
+                    Player_1_Rounds[Round_Number_P1 - 1].total += Player_1_Rounds[Round_Number_P1].Frame_2;
                     Player_1_ScoreTable.Table[Round_Number_P1 - 1].RoundTotalText.text = "" + Player_1_Rounds[Round_Number_P1 - 1].total;
                 }
                 else if (Player_1_Rounds[Round_Number_P1].Frame_1 < 10 && Frame_Number_P1 == 1)
@@ -559,7 +559,7 @@ public class AI_Multiplayer : MonoBehaviour
             {
                 if (Player_2_Rounds[Round_Number_P2].Frame_1 < 10 && Frame_Number_P2 == 2)
                 {
-                    Player_2_Rounds[Round_Number_P2 - 1].total += Player_2_Rounds[Round_Number_P2].total;
+                    Player_2_Rounds[Round_Number_P2 - 1].total += Player_2_Rounds[Round_Number_P2].Frame_2;
                     AI_ScoreTable.Table[Round_Number_P2 - 1].RoundTotalText.text = "" + Player_2_Rounds[Round_Number_P2 - 1].total;
                 }
                 else if (Player_2_Rounds[Round_Number_P2].Frame_2 < 10 && Frame_Number_P2 == 1)

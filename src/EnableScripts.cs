@@ -13,6 +13,7 @@ public class EnableScripts : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        StartCoroutine(SetThings());
     }
 
     IEnumerator SetThings()

@@ -322,7 +322,7 @@ public class GameManager : MonoBehaviour {
 				
 				if (rounds[Round_Number].Frame_1 < 10 && Frame_Number == 2)
 				{
-					rounds[Round_Number - 1].total += rounds[Round_Number].total;
+					rounds[Round_Number - 1].total += rounds[Round_Number].Frame_2;
 
 					ScoreTable.Table[Round_Number-1].RoundTotalText.text = "" + rounds[Round_Number-1].total;
 				}

@@ -571,7 +571,7 @@ public class GameManagerMultiplayer : MonoBehaviour
         {
             if (Player_1_Rounds[Round_Number_P1].Frame_1 < 10 && Frame_Number_P1 == 2)
             {
-                Player_1_Rounds[Round_Number_P1 - 1].total += Player_1_Rounds[Round_Number_P1].total;
+                Player_1_Rounds[Round_Number_P1 - 1].total += Player_1_Rounds[Round_Number_P1].Frame_2;
 
                 Player_1_ScoreTable.Table[Round_Number_P1 - 1].RoundTotalText.text = string.Empty + Player_1_Rounds[Round_Number_P1 - 1].total;
             }
@@ -623,7 +623,7 @@ public class GameManagerMultiplayer : MonoBehaviour
         {
             if (Player_2_Rounds[Round_Number_P2].Frame_1 < 10 && Frame_Number_P2 == 2)
             {
-                Player_2_Rounds[Round_Number_P2 - 1].total += Player_2_Rounds[Round_Number_P2].total;
+                Player_2_Rounds[Round_Number_P2 - 1].total += Player_2_Rounds[Round_Number_P2].Frame_2;
 
                 Player_2_ScoreTable.Table[Round_Number_P2 - 1].RoundTotalText.text = string.Empty + Player_2_Rounds[Round_Number_P2 - 1].total;
             }

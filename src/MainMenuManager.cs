@@ -68,6 +68,7 @@ public class MainMenuManager : MonoBehaviour {
     /*settings button*/
     public void Settings()
     {
+        SettingsPanel.SetActive(true);
     }
 
 
