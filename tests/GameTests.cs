@@ -14,7 +14,7 @@ public class GameTests
 {
     internal static string NewPrefs(string lines = null)
     {
-        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        string file = Path.Combine(AppContext.BaseDirectory, Guid.NewGuid() + ".prefs");
         if (lines != null)
         {
             File.WriteAllText(file, lines);

@@ -262,14 +262,14 @@ public static class PhotonNetwork
     }
 
     /// <summary>
-    /// Called each frame by the handler: pings, then handles what the server sent.
-    /// </summary>
-    /// <summary>
     /// Milliseconds a message waits before it is handled, as it would over a real network: on
     /// loopback the two sides' timed coroutines would otherwise race each other.
     /// </summary>
     const long Latency = 40;
 
+    /// <summary>
+    /// Called each frame by the handler: pings, then handles what the server sent.
+    /// </summary>
     internal static void Service()
     {
         PhotonSession s = session;
