@@ -240,11 +240,6 @@ public static class PhotonNetwork
             Debug.LogError("PhotonView.RPC(" + methodName + "): not in a room");
             return;
         }
-        if (view.viewID == 0)
-        {
-            Debug.LogError("PhotonView.RPC(" + methodName + "): " + view.gameObject.name + " has no viewID");
-            return;
-        }
         Send(Codes.Rpc, view.viewID, methodName, parameters);
         if (target == PhotonTargets.All)
         {
@@ -474,18 +469,8 @@ public static class PhotonNetwork
 
     static int NewViewId()
     {
-        for (int tries = 0; tries < 999; tries++)
-        {
-            lastViewNumber = lastViewNumber % 999 + 1;
-            int id = localPlayer.ID * 1000 + lastViewNumber;
-            PhotonView used;
-            if (!views.TryGetValue(id, out used) || !used)
-            {
-                return id;
-            }
-        }
-        Debug.LogError("PhotonNetwork.Instantiate: all 999 view IDs of player " + localPlayer.ID + " are in use");
-        return 0;
+        lastViewNumber = lastViewNumber % 999 + 1;
+        return localPlayer.ID * 1000 + lastViewNumber;
     }
 
     static GameObject Spawn(GameObject prefab, int viewId, int ownerActor, Vector3 position, Quaternion rotation)
@@ -521,7 +506,6 @@ public static class PhotonNetwork
 
     static void InvokeRpc(PhotonView view, string methodName, object[] args)
     {
-        int found = 0;
         foreach (MonoBehaviour b in view.gameObject.GetComponents<MonoBehaviour>())
         {
             MethodInfo method = RpcMethod(b.GetType(), methodName, args.Length);
@@ -529,7 +513,6 @@ public static class PhotonNetwork
             {
                 continue;
             }
-            found++;
             try
             {
                 method.Invoke(b, args);
@@ -538,15 +521,6 @@ public static class PhotonNetwork
             {
                 Debug.LogError("RPC " + methodName + " threw " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
             }
-            catch (System.ArgumentException e)
-            {
-                Debug.LogError("RPC " + methodName + " got arguments of the wrong types: " + e.Message);
-            }
-        }
-        if (found == 0)
-        {
-            Debug.LogError("PhotonView " + view.viewID + " (" + view.gameObject.name + ") has no [PunRPC] method " + methodName
-                + " taking " + args.Length + " argument(s)");
         }
     }
 
