@@ -1,9 +1,7 @@
 // Stand-in for Photon PUN classic's client types: PhotonPlayer, Room, RoomOptions, TypedLobby and the small enums and markers.
 using System;
-using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using PhotonWire;
-using UnityEngine;
 
 public enum ConnectionState
 {
@@ -137,24 +135,10 @@ public class PhotonPlayer
     /// </summary>
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
-        if (propertiesToSet == null)
-        {
-            return;
-        }
-        if (!isLocal)
-        {
-            Debug.LogError("Photon stand-in: only the local player's properties can be set, not those of " + this);
-            return;
-        }
-        Hashtable changes = new Hashtable();
-        foreach (KeyValuePair<object, object> pair in propertiesToSet)
-        {
-            changes[pair.Key] = pair.Value;
-        }
-        Wire.Merge(properties, changes);
+        Wire.Merge(properties, propertiesToSet);
         if (PhotonNetwork.connectionState == ConnectionState.Connected)
         {
-            PhotonNetwork.Send(Codes.SetProps, changes);
+            PhotonNetwork.Send(Codes.SetProps, propertiesToSet);
         }
     }
 

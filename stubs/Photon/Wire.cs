@@ -60,8 +60,8 @@ namespace PhotonWire
         public const string DefaultAddress = "127.0.0.1:5055";
         const int MaxFrame = 16 * 1024 * 1024;
 
-        const byte TNull = 0, TBool = 1, TByte = 2, TShort = 3, TInt = 4, TLong = 5, TFloat = 6, TDouble = 7,
-            TString = 8, TArray = 9, THashtable = 10;
+        const byte TNull = 0, TBool = 1, TByte = 2, TInt = 3, TLong = 4, TFloat = 5, TString = 6, TArray = 7,
+            THashtable = 8;
 
         /// <summary>
         /// Reads host:port from the PHOTON_SERVER environment variable, or the default.
@@ -199,10 +199,6 @@ namespace PhotonWire
                     w.Write(TByte);
                     w.Write(b);
                     break;
-                case short s:
-                    w.Write(TShort);
-                    w.Write(s);
-                    break;
                 case int i:
                     w.Write(TInt);
                     w.Write(i);
@@ -214,10 +210,6 @@ namespace PhotonWire
                 case float f:
                     w.Write(TFloat);
                     w.Write(f);
-                    break;
-                case double d:
-                    w.Write(TDouble);
-                    w.Write(d);
                     break;
                 case string s:
                     w.Write(TString);
@@ -252,16 +244,12 @@ namespace PhotonWire
                     return r.ReadBoolean();
                 case TByte:
                     return r.ReadByte();
-                case TShort:
-                    return r.ReadInt16();
                 case TInt:
                     return r.ReadInt32();
                 case TLong:
                     return r.ReadInt64();
                 case TFloat:
                     return r.ReadSingle();
-                case TDouble:
-                    return r.ReadDouble();
                 case TString:
                     return r.ReadString();
                 case TArray:
