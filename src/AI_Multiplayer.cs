@@ -265,7 +265,10 @@ public class AI_Multiplayer : MonoBehaviour
                             Round_Number_P2++;
                             SwitchTurn();
                         }
-                       
+                        else
+                        {
+                            Frame_Number_P2 = 2;
+                        }
 
                     }
                     else
@@ -520,7 +523,7 @@ public class AI_Multiplayer : MonoBehaviour
                 }
                 else
                 {
-                    if (Player_1_Rounds[Round_Number_P1].Frame_1 == 10)
+                    if (Player_1_Rounds[Round_Number_P1].Frame_1 == 10 && Frame_Number_P1 == 1)
                     {
                         Player_1_Rounds[Round_Number_P1 - 1].total += 10;
                         Player_1_ScoreTable.Table[Round_Number_P1 - 1].RoundTotalText.text = "" + Player_1_Rounds[Round_Number_P1 - 1].total;
@@ -540,13 +543,13 @@ public class AI_Multiplayer : MonoBehaviour
                 Player_1_ScoreTable.Table[Round_Number_P1 - 1].RoundTotalText.text = "" + Player_1_Rounds[Round_Number_P1 - 1].total;
                 Player_1_ScoreTable.Table[Round_Number_P1 - 2].RoundTotalText.text = "" + Player_1_Rounds[Round_Number_P1 - 2].total;
             }
-            Player_1_TotalScore = 0;
-            for (int i = 0; i < Player_1_Rounds.Length; i++)
-            {
-                Player_1_TotalScore += Player_1_Rounds[i].total;
-            }
-            Player_1_ScoreTable.GrandTotalScore.text = "" + Player_1_TotalScore;
         }
+        Player_1_TotalScore = 0;
+        for (int i = 0; i < Player_1_Rounds.Length; i++)
+        {
+            Player_1_TotalScore += Player_1_Rounds[i].total;
+        }
+        Player_1_ScoreTable.GrandTotalScore.text = "" + Player_1_TotalScore;
     }
 
     void CalculateStrikeScore_P2()
@@ -569,7 +572,7 @@ public class AI_Multiplayer : MonoBehaviour
                 }
                 else
                 {
-                    if (Player_2_Rounds[Round_Number_P2].Frame_2 == 10)
+                    if (Player_2_Rounds[Round_Number_P2].Frame_2 == 10 && Frame_Number_P2 == 1)
                     {
                         Player_2_Rounds[Round_Number_P2 - 1].total += 10;
                         AI_ScoreTable.Table[Round_Number_P2 - 1].RoundTotalText.text = "" + Player_2_Rounds[Round_Number_P2 - 1].total;
@@ -613,6 +616,7 @@ public class AI_Multiplayer : MonoBehaviour
         {
             if (PlayerPrefs.GetInt("Sound_Volume") == 1) AC.PlayOneShot(RoundResetSound);
 
+            Reset = false;
             FrameAnimator.SetBool("Open", false);
             PinsDroped = 0;
 
@@ -628,7 +632,6 @@ public class AI_Multiplayer : MonoBehaviour
             {
                 Instantiate(PinPrefab, spawnPoint.transform.position, spawnPoint.transform.rotation);
             }
-            Reset = false;
         }
     }
 

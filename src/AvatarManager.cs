@@ -16,7 +16,7 @@ public class AvatarManager : MonoBehaviour
 
         if (!PlayerPrefs.HasKey("SelectedAvatar"))
         {
-            PlayerPrefs.SetInt("SelectedAvatar", Random.Range(1, avatars.Length));
+            PlayerPrefs.SetInt("SelectedAvatar", Random.Range(1, avatars.Length + 1));
         }
 
         img = GetComponent<Image>();

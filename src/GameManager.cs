@@ -333,7 +333,7 @@ public class GameManager : MonoBehaviour {
 
 					ScoreTable.Table[Round_Number - 1].RoundTotalText.text = "" + rounds[Round_Number - 1].total;
 				}
-				else if (rounds[Round_Number].Frame_1== 10)
+				else if (rounds[Round_Number].Frame_1== 10 && Frame_Number == 1)
 				{
 					rounds[Round_Number - 1].total += 10;
 
@@ -392,6 +392,7 @@ public class GameManager : MonoBehaviour {
             {
                 AC.PlayOneShot(RoundResetSound);
             }
+         Reset = false;
          FrameAnimator.SetBool("Open", false);
         
          PinsDroped = 0;
@@ -415,8 +416,6 @@ public class GameManager : MonoBehaviour {
 
 
          }
-
-         Reset = false;
 
 
 		}

@@ -324,6 +324,10 @@ public class GameManagerMultiplayer : MonoBehaviour
                             Round_Number_P2++;
                             SwitchTurn();
                         }
+                        else
+                        {
+                            Frame_Number_P2 = 2;
+                        }
                     }
 
                     else
@@ -584,7 +588,7 @@ public class GameManagerMultiplayer : MonoBehaviour
 
             }
 
-            else if (Player_1_Rounds[Round_Number_P1].Frame_1 == 10)
+            else if (Player_1_Rounds[Round_Number_P1].Frame_1 == 10 && Frame_Number_P1 == 1)
             {
                 Player_1_Rounds[Round_Number_P1 - 1].total += 10;
                 Player_1_ScoreTable.Table[Round_Number_P1 - 1].RoundTotalText.text = string.Empty + Player_1_Rounds[Round_Number_P1 - 1].total;
@@ -604,16 +608,16 @@ public class GameManagerMultiplayer : MonoBehaviour
                 Player_1_ScoreTable.Table[Round_Number_P1 - 2].RoundTotalText.text = string.Empty + Player_1_Rounds[Round_Number_P1 - 2].total;
 
             }
-
-            //Calculate the grandtotal after + the calculated strikes.
-            Player_1_TotalScore = 0;
-            for (int i = 0; i < Player_1_Rounds.Length; i++)
-            {
-
-                Player_1_TotalScore += Player_1_Rounds[i].total;
-            }
-            Player_1_ScoreTable.GrandTotalScore.text = string.Empty + Player_1_TotalScore;
         }
+
+        //Calculate the grandtotal after + the calculated strikes.
+        Player_1_TotalScore = 0;
+        for (int i = 0; i < Player_1_Rounds.Length; i++)
+        {
+
+            Player_1_TotalScore += Player_1_Rounds[i].total;
+        }
+        Player_1_ScoreTable.GrandTotalScore.text = string.Empty + Player_1_TotalScore;
     }
 
     void CalculateStrikeScore_P2()
@@ -636,7 +640,7 @@ public class GameManagerMultiplayer : MonoBehaviour
 
             }
 
-            else if (Player_2_Rounds[Round_Number_P2].Frame_2 == 10)
+            else if (Player_2_Rounds[Round_Number_P2].Frame_2 == 10 && Frame_Number_P2 == 1)
             {
                 Player_2_Rounds[Round_Number_P2 - 1].total += 10;
                 Player_2_ScoreTable.Table[Round_Number_P2 - 1].RoundTotalText.text = string.Empty + Player_2_Rounds[Round_Number_P2 - 1].total;
@@ -688,6 +692,7 @@ public class GameManagerMultiplayer : MonoBehaviour
             {
                 AC.PlayOneShot(RoundResetSound);
             }
+            Reset = false;
             FrameAnimator.SetBool("Open", false);
             PinsDroped = 0;
 
@@ -696,7 +701,7 @@ public class GameManagerMultiplayer : MonoBehaviour
             GameObject[] Pins = GameObject.FindGameObjectsWithTag("Pin");
             foreach (GameObject pin in Pins)
             {
-                if (pin)
+                if (pin && pin.GetComponent<PhotonView>().isMine)
                 {
                     PhotonNetwork.Destroy(pin);
                 }
@@ -716,7 +721,6 @@ public class GameManagerMultiplayer : MonoBehaviour
                     GameObject Pin = PhotonNetwork.Instantiate(PinPrefab.name, t.transform.position, t.transform.rotation, 0);
                 }
             }
-                Reset = false;
         }
 
 

@@ -17,11 +17,19 @@ public class PhotonManager : Photon.MonoBehaviour {
 
     /// <summary>
     /// Enabling this object from the menu starts a fresh connection. Any earlier session is dropped
-    /// first.
+    /// first, and the connection starts once the disconnect has finished.
     /// </summary>
     private void OnEnable()
     {
         PhotonNetwork.Disconnect();
+        StartCoroutine(ConnectWhenDisconnected());
+    }
+    IEnumerator ConnectWhenDisconnected()
+    {
+        while (PhotonNetwork.connectionState != ConnectionState.Disconnected)
+        {
+            yield return null;
+        }
         ConnectToServer();
     }
     public void ConnectToServer()
@@ -54,7 +62,7 @@ public class PhotonManager : Photon.MonoBehaviour {
             print("Joining to random room has failed!");
             // No open room was found, so create one with a server-chosen name and wait there as
             // the first player.
-            PhotonNetwork.CreateRoom(null);
+            PhotonNetwork.CreateRoom(null, new RoomOptions() { MaxPlayers = 2 }, TypedLobby.Default);
         
     }
 
@@ -115,7 +123,7 @@ public class PhotonManager : Photon.MonoBehaviour {
     {
         RoomOptions myRoomOptions = new RoomOptions();
         myRoomOptions.MaxPlayers = 4;
-        PhotonNetwork.CreateRoom(null, myRoomOptions, TypedLobby.Default);
+        PhotonNetwork.CreateRoom(roomName, myRoomOptions, TypedLobby.Default);
 
     }
     public void OnCreatedRoom()

@@ -69,7 +69,7 @@ public class GameTests
         Assert.Contains("Text NickNamePanel: Enter your nickname", output);
         Assert.Contains("Text SoundButton: Sound : OFF", output);
         Assert.Contains("sound: menu music", output);
-        Assert.Matches("i\tSelectedAvatar\t[1-5]\n", File.ReadAllText(prefs));
+        Assert.Matches("i\tSelectedAvatar\t[1-6]\n", File.ReadAllText(prefs));
     }
 
     [Fact]
@@ -181,19 +181,19 @@ public class GameTests
     }
 
     [Fact]
-    public void StrikeSpareAndThreeStrikeBonusesForBothPlayers()
+    public void StrikeSpareThreeStrikeAndTenthRoundBonusesForBothPlayers()
     {
-        string output = Play(NewPrefs(), "ai\n" + Rolls(10, 10, 3, 4, 7, 3, 10, 6, 1, 10, 0, 0, 10) + "wait 5\nshow\n", "--speed 10");
+        string output = Play(NewPrefs(), "ai\n" + Rolls(10, 10, 3, 4, 7, 3, 10, 6, 1, 10, 0, 0, 10, 4, 4) + string.Concat(Enumerable.Repeat(Rolls(3, 4, 4, 4), 3))
+            + Rolls(10, 10, 10, 10, 10, 10, 10, 3) + "wait 5\nshow\n", "--speed 10");
 
-        int[] player = { 17, 7, 30, 20, 10 };
-        int[] opponent = { 20, 16, 7, 0 };
+        int[] player = { 17, 7, 30, 20, 17, 7, 7, 7, 20, 30 };
+        int[] opponent = { 20, 16, 7, 0, 8, 8, 8, 8, 20, 23 };
         for (int r = 0; r < player.Length; r++)
         {
             Assert.Contains("Text P1 R" + (r + 1) + " total: " + player[r] + "\n", output);
-        }
-        for (int r = 0; r < opponent.Length; r++)
-        {
             Assert.Contains("Text P2 R" + (r + 1) + " total: " + opponent[r] + "\n", output);
         }
+        Assert.Contains("Text P2 R10 ball 3: 3", output);
+        Assert.Matches("Text YouWinScores: Your score : 162 / (Alex|Sam|Robin|Kim) Score : 118", output);
     }
 }

@@ -107,27 +107,33 @@ public class OnlineTests : IDisposable
     [Fact]
     public void AMatchAlternatesTurnsAndBothSidesAgreeOnTheResult()
     {
-        var ann = new Player(address, "Ann", "online\n" + GameTests.Rolls(10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10) + "wait 20\nshow\nwait 15\n", "--speed 10");
+        var ann = new Player(address, "Ann", "online\n" + GameTests.Rolls(10, 3, 4, 10, 10, 10, 10, 10, 3, 4, 10, 10, 10, 10) + "wait 30\nshow\nwait 15\n", "--speed 10");
         ann.Wait("Joined Room");
-        var bob = new Player(address, "Bob", "online\n" + string.Concat(Enumerable.Repeat(GameTests.Rolls(3, 4), 10)) + "wait 10\nshow\n", "--speed 10");
+        var bob = new Player(address, "Bob", "online\n" + GameTests.Rolls(10) + string.Concat(Enumerable.Repeat(GameTests.Rolls(3, 4), 7)) + GameTests.Rolls(10, 10, 10, 3) + "wait 10\nshow\n", "--speed 10");
         string bobs = bob.End();
         string anns = ann.End();
         string annScreen = anns.Substring(anns.LastIndexOf("--- screen ---"));
         string bobScreen = bobs.Substring(bobs.LastIndexOf("--- screen ---"));
 
-        Assert.Equal(12, Regex.Matches(anns, "sound: ball release").Count);
-        Assert.Equal(20, Regex.Matches(bobs, "sound: ball release").Count);
+        Assert.Equal(14, Regex.Matches(anns, "sound: ball release").Count);
+        Assert.Equal(19, Regex.Matches(bobs, "sound: ball release").Count);
+        Assert.Single(Regex.Matches(anns.Substring(0, anns.IndexOf("sound: ball release")), "sound: pins reset"));
         foreach (string screen in new[] { annScreen, bobScreen })
         {
+            Assert.Contains("Text P1 R1 total: 17\n", screen);
+            Assert.Contains("Text P1 R9 total: 20\n", screen);
             Assert.Contains("Text P1 R10 ball 3: 10", screen);
-            Assert.Contains("Text P1 total: 290", screen);
-            Assert.Contains("Text P2 total: 70", screen);
+            Assert.Contains("Text P2 R1 total: 17\n", screen);
+            Assert.Contains("Text P2 R9 total: 20\n", screen);
+            Assert.Contains("Text P2 R10 ball 3: 3", screen);
+            Assert.Contains("Text P1 total: 208", screen);
+            Assert.Contains("Text P2 total: 109", screen);
             Assert.Contains("Text TurnText(Clone): Bob's Turn", screen);
             Assert.DoesNotContain("PingTooHigh", screen);
         }
         Assert.Equal(annScreen.Substring(0, annScreen.IndexOf("Text P2 R10 total")), bobScreen.Substring(0, bobScreen.IndexOf("Text P2 R10 total")));
-        Assert.Contains("Text YouWinScores: Scores /  Ann : 290 /  Bob : 70", annScreen);
-        Assert.Contains("Text YouLoseScores: Scores /  Bob : 70 /  Ann : 290", bobScreen);
+        Assert.Contains("Text YouWinScores: Scores /  Ann : 208 /  Bob : 109", annScreen);
+        Assert.Contains("Text YouLoseScores: Scores /  Bob : 109 /  Ann : 208", bobScreen);
     }
 
     [Fact]

@@ -132,11 +132,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool CreateRoom(string roomName)
-    {
-        return CreateRoom(roomName, null, null);
-    }
-
     /// <summary>
     /// A null name lets the server pick one. The creator is the master client.
     /// </summary>
