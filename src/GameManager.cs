@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour {
 				if (PinsDroped == 10)
 				{
 					Debug.Log("Strike");
-					GameObject go = (Instantiate(StrikeAnimatingText, CanvasTransform));
+					Instantiate(StrikeAnimatingText, CanvasTransform);
 
 					NumberOfStrikes++;
 					IsStrike = true;
@@ -176,7 +176,7 @@ public class GameManager : MonoBehaviour {
 					
 					SpearRoundNumber = Round_Number;
 					Debug.Log("Spear");
-					GameObject go = (Instantiate(SpearAnimatingText, CanvasTransform));
+					Instantiate(SpearAnimatingText, CanvasTransform);
 
 				}
 
