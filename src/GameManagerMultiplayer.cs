@@ -711,14 +711,14 @@ public class GameManagerMultiplayer : MonoBehaviour
             {
                 foreach (Transform t in SpawnPoints)
                 {
-                    GameObject Pin = PhotonNetwork.Instantiate(PinPrefab.name, t.transform.position, t.transform.rotation, 0);
+                    PhotonNetwork.Instantiate(PinPrefab.name, t.transform.position, t.transform.rotation, 0);
                 }
             }
             else if(!PhotonNetwork.isMasterClient && whoesTurn == WhoesTurn.Player_2)
             {
                 foreach (Transform t in SpawnPoints)
                 {
-                    GameObject Pin = PhotonNetwork.Instantiate(PinPrefab.name, t.transform.position, t.transform.rotation, 0);
+                    PhotonNetwork.Instantiate(PinPrefab.name, t.transform.position, t.transform.rotation, 0);
                 }
             }
         }
@@ -784,11 +784,9 @@ public class GameManagerMultiplayer : MonoBehaviour
         switch (x)
         {
             case 1:
-                string NickName = PhotonNetwork.playerList[0].NickName;
                 PlayerName.GetComponent<Text>().text = Player_1Name+"'s Turn";
                 break;
             case 2:
-                 NickName = PhotonNetwork.playerList[0].NickName;
                 PlayerName.GetComponent<Text>().text = Player_2Name + "'s Turn";
                 break;
         }
