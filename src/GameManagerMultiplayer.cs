@@ -380,7 +380,7 @@ public class GameManagerMultiplayer : MonoBehaviour
         }
         
 
-        if ((whoesTurn == WhoesTurn.Player_1 && Round_Number_P1 == 9))
+        if (whoesTurn == WhoesTurn.Player_1 && Round_Number_P1 == 9)
         {
             if (Frame_Number_P1 == 4)
             {
